@@ -1,0 +1,84 @@
+using System;
+
+namespace Rendalor.IO.Demo
+{
+  /// <summary>
+  /// Class dc data sharing and processing between the two training applications with the answer to events
+  /// </summary>
+  public class DataShareObjeclpc : MarshalByRefObject
+  {
+    //================Step 1: Define a delegate method ====================
+    public delegate void UpdateSettingEventHandler(EventSettingShareObjeclpc e);
+
+    //================Step 2: Define a method of triggering events ==================
+    private UpdateSettingEventHandler _UpdateSettingEventHandler;
+    /// <summary>
+    /// Subscribers are combined into one delegate, so an exception in any handler stops the
+    /// handlers after it.
+    /// </summary>
+    public event UpdateSettingEventHandler OnSettingParamEventHandler
+    {
+      // Retry until no other thread swapped the handler field between the read and the write, so
+      // concurrent subscriptions are never lost.
+      add
+      {
+        UpdateSettingEventHandler _property;
+        UpdateSettingEventHandler _binding;
+        do
+        {
+          _property = _UpdateSettingEventHandler;
+          _binding = (UpdateSettingEventHandler)Delegate.Combine(_property, value);
+        } while (System.Threading.Interlocked.CompareExchange
+            (ref _UpdateSettingEventHandler, _binding, _property) != _property);
+      }
+      // Same retry loop as add; removing a handler that is not subscribed leaves the list
+      // unchanged.
+      remove
+      {
+        UpdateSettingEventHandler _property;
+        UpdateSettingEventHandler _delevent;
+        do
+        {
+          _property = _UpdateSettingEventHandler;
+          _delevent = (UpdateSettingEventHandler)Delegate.Remove(_property, value);
+        } while (System.Threading.Interlocked.CompareExchange
+            (ref _UpdateSettingEventHandler, _delevent, _property) != _property);
+      }
+    }
+
+    //================Step 3: Define access function ==================
+    /// <summary>
+    /// Trigger events to notify the test application called 
+    /// </summary>
+    /// <param name="setting">Set the parameters</param>
+    public void UpdateSettingParameter(Param setting)
+    {
+      // Setting is only stored while at least one handler is subscribed; with none, the call
+      // leaves Setting unchanged.
+      if (_UpdateSettingEventHandler != null)
+      {
+        Setting = setting;
+        // Handlers run synchronously on the calling thread, so this call returns only after every
+        // subscriber finishes.
+        _UpdateSettingEventHandler(new EventSettingShareObjeclpc(setting));
+      }
+    }
+
+    /// <summary>
+    /// public member variables
+    /// </summary>
+    public Param Setting { get; set; }
+  }
+
+
+  /// <summary>
+  /// Holds a Setting but raises no event, so readers must poll it.
+  /// </summary>
+  public class DataShareObjeclpc2 : MarshalByRefObject
+  {
+    /// <summary>
+    /// public member variables
+    /// </summary>
+    public Param Setting { get; set; }
+  }
+}
