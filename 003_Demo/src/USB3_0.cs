@@ -8,7 +8,7 @@ using Rendalor.IO;
 
 using System.Windows.Forms;
 
-using DataShareObject; //for FileHandle
+using Rendalor.IO.Demo;
 
 namespace Demo
 {
