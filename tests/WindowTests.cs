@@ -67,7 +67,7 @@ namespace Rendalor.Tests
         }
 
         [Fact]
-        public void AbortStopsAVisaTransferAfterTheCurrentBlock()
+        public void AbortStopsAVisaTransferAfterTheCurrentBlockAndAModeThatDiffersFromTheResourceIsOnlyWarned()
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             using (StreamingDemo form = new StreamingDemo())
@@ -77,7 +77,7 @@ namespace Rendalor.Tests
                 Find<Button>(form, "buttonInstrumentSetting").PerformClick();
                 Assert.Equal("Information", LastMessage(form).Text);
 
-                Find<ComboBox>(form, "comboBoxTransferMode").SelectedIndex = (int)TransferMode.VISA_Ethernet;
+                Find<ComboBox>(form, "comboBoxTransferMode").SelectedIndex = (int)TransferMode.VISA_USB2_0;
                 Find<NumericUpDown>(form, "numericUpDownDataSize").Value = 4;
                 Find<NumericUpDown>(form, "numericUpDownBufferSize").Value = 1;
                 Find<CheckBox>(form, "checkBoxSaveData").Checked = true;
@@ -88,6 +88,9 @@ namespace Rendalor.Tests
                 progress.TextChanged += (s, e) => { if (progress.Text == "25 %") abort.PerformClick(); };
                 Find<Button>(form, "buttonStart").PerformClick();
 
+                ListViewItem last = LastMessage(form);
+                Assert.Equal("Warning", last.Text);
+                Assert.Equal("[Read Warning]: 'Transfer Mode' input is incorrect.", last.SubItems[1].Text);
                 // 4 MB in 1 MB blocks: aborted during the first, the transfer ends after the second.
                 Assert.Equal("100 %", progress.Text);
                 Assert.Equal(2 * 1048576, new FileInfo(Path.Combine(dir, "iq.dgz")).Length);

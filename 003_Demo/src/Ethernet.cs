@@ -135,7 +135,7 @@ namespace Demo
                     // wraps back to offset 0 through the modulo on the destination offset.
                     if (((i+1) % buf_num) == 0)
                     {
-                        datasize_double_500k = (buffer_double - ((ulong)(count) * datasize_double_500k));
+                        datasize_double_500k = (buffer_double - ((ulong)(count) * maxdata));
                         Array.Copy(data, calcHeadderSize((long)datasize_double_500k), buffer, (long)(((start_index * 8) % (buffer_double * 8))), calcDataSize((long)datasize_double_500k));
                         count = 0;
                     }

@@ -1,0 +1,65 @@
+using System;
+using System.IO;
+using Demo;
+using Xunit;
+
+namespace Rendalor.Tests
+{
+    /// <summary>
+    /// Instrument Setting and the VISA transfer against the stand-in instrument.
+    /// </summary>
+    public class VisaTests
+    {
+        private static Param Setting(string resource)
+        {
+            return new Param
+            {
+                resource = resource, frequency = 1000, freq_unit = FreqUnit.MHz, span = "10 MHz",
+                capturetime = 10, capturetime_unit = TimeUnit.ms, att = 10, preamp = SwitchMode.OFF,
+                transfermode = TransferMode.VISA_Ethernet, datasize_unit = DataUnit.MB, buffersize_unit = DataUnit.MB
+            };
+        }
+
+        [Theory]
+        [InlineData("10 MHz", null)]
+        [InlineData("abc", "[Remote Command]: 'freq:span abc' failed.")]
+        public void InstrumentSettingChecksEachCommand(string span, string error)
+        {
+            Param setting = Setting(TestInstrument.Start());
+            setting.span = span;
+            using (RemoteComm sa = new RemoteComm())
+            {
+                Assert.True(sa.Initialize(setting.resource));
+                StreamingDemo.ErrorMsg = null;
+                Assert.Equal(error == null, new RemoteSequence(sa, setting).Start());
+                Assert.Equal(error, StreamingDemo.ErrorMsg);
+            }
+        }
+
+        [Fact]
+        public void ReadsDataAsLargeAsTheBufferAndSavesTheSamplesInOrder()
+        {
+            string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+            Param setting = Setting(TestInstrument.Start());
+            setting.datasize = 4;
+            setting.buffersize = 4;
+            setting.savedata = true;
+            setting.path = dir;
+            setting.filename = "iq.dgz";
+            using (RemoteComm sa = new RemoteComm())
+            {
+                Assert.True(sa.Initialize(setting.resource));
+                string speed = null, time = null;
+                Assert.True(new Ethernet(sa, setting).ReadIQdata(setting, ref speed, ref time, null), StreamingDemo.ErrorMsg);
+            }
+
+            byte[] data = File.ReadAllBytes(Path.Combine(dir, "iq.dgz"));
+            Assert.Equal(4 * 1048576, data.Length);
+            for (int k = 0; k < data.Length / 8; k++)
+            {
+                Assert.Equal(k, BitConverter.ToSingle(data, k * 8));
+                Assert.Equal(-k, BitConverter.ToSingle(data, k * 8 + 4));
+            }
+        }
+    }
+}
