@@ -5,8 +5,6 @@ using System.Windows.Forms;
 using Demo;
 using Xunit;
 
-[assembly: CollectionBehavior(DisableTestParallelization = true)]
-
 namespace Rendalor.Tests
 {
     /// <summary>
