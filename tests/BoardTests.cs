@@ -176,6 +176,24 @@ namespace Rendalor.Tests
         }
 
         [Fact]
+        public void PcieAllocMemoryReadsFromAddressZeroIntoTheNext64ByteBoundaryPastTheBase()
+        {
+            IqData iqd = BehindTheCheck(new IqData(), false);
+            IntPtr memory = iqd.PCIe_AllocMemory(256);
+            try
+            {
+                Assert.Equal(string.Empty, iqd.FailMsg);
+                byte[] data = new byte[256];
+                Marshal.Copy(new IntPtr(memory.ToInt64() + 64 - memory.ToInt64() % 64), data, 0, data.Length);
+                AssertWords(data, 0);
+            }
+            finally
+            {
+                iqd.PCIe_FreeMemory(memory);
+            }
+        }
+
+        [Fact]
         public void UsbReadFillsTheByteArrayFromItsStartAndAppendsItToTheFile()
         {
             string dir = TempDir();
