@@ -71,7 +71,7 @@ namespace Instrument
         {
             int space = command.IndexOf(' ');
             string header = ((space < 0) ? command : command.Substring(0, space)).ToUpperInvariant();
-            string arg = (space < 0) ? string.Empty : command.Substring(space + 1).Trim();
+            string arg = (space < 0) ? string.Empty : command.Substring(space + 1).Trim().ToUpperInvariant();
             switch (header)
             {
                 case "*CLS":
@@ -87,13 +87,13 @@ namespace Instrument
                     // A stand-in has no purchased option.
                     return Reply(string.Empty);
                 case "INST":
-                    if (arg.ToUpperInvariant() == "CONFIG" || loaded.Contains(arg.ToUpperInvariant()))
-                        application = arg.ToUpperInvariant();
+                    if (arg == "CONFIG" || loaded.Contains(arg))
+                        application = arg;
                     else
                         errors.Enqueue("-224,\"Illegal parameter value\"");
                     return null;
                 case "SYST:APPL:LOAD":
-                    loaded.Add(arg.ToUpperInvariant());
+                    loaded.Add(arg);
                     return null;
                 case "FREQ:SPAN":
                 case "FREQ:CENT":
@@ -103,7 +103,7 @@ namespace Instrument
                         errors.Enqueue(DataTypeError);
                     return null;
                 case "POW:GAIN":
-                    if (arg.ToUpperInvariant() != "ON" && arg.ToUpperInvariant() != "OFF")
+                    if (arg != "ON" && arg != "OFF")
                         errors.Enqueue(DataTypeError);
                     return null;
                 case "DATA?":
