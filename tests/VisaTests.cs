@@ -36,13 +36,17 @@ namespace Rendalor.Tests
             }
         }
 
-        [Fact]
-        public void ReadsDataAsLargeAsTheBufferAndSavesTheSamplesInOrder()
+        [Theory]
+        // A pass over the buffer closes with a block shorter than a full one, and a second pass follows.
+        [InlineData(8, 4)]
+        // The last block is shorter than the room the buffer has left.
+        [InlineData(3, 2)]
+        public void ReadsDataThatIsNotAMultipleOfABlockAndSavesTheSamplesInOrder(double datasize, double buffersize)
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             Param setting = Setting(TestInstrument.Start());
-            setting.datasize = 4;
-            setting.buffersize = 4;
+            setting.datasize = datasize;
+            setting.buffersize = buffersize;
             setting.savedata = true;
             setting.path = dir;
             setting.filename = "iq.dgz";
@@ -54,7 +58,7 @@ namespace Rendalor.Tests
             }
 
             byte[] data = File.ReadAllBytes(Path.Combine(dir, "iq.dgz"));
-            Assert.Equal(4 * 1048576, data.Length);
+            Assert.Equal((int)datasize * 1048576, data.Length);
             for (int k = 0; k < data.Length / 8; k++)
             {
                 Assert.Equal(k, BitConverter.ToSingle(data, k * 8));

@@ -63,9 +63,6 @@ namespace Demo
 
             ulong datasize_double = datasize / 8;
 
-            long num = (long)(datasize_double / 500000);
-            num += (datasize_double % 500000) == 0 ? 0 : 1;
-
             ulong datasize_double_500k = (datasize_double > 500000) ? (ulong)500000 : datasize_double;
 
             ulong rest_datasize = datasize_double;
@@ -84,15 +81,18 @@ namespace Demo
             int count = 0;
 
             // When the buffer holds fewer samples than a block, the block size is reduced to fit
-            // the buffer, and the block count is worked out again.
+            // the buffer.
             if (datasize_double_500k > buffer_double_500k)
             {
                 datasize_double_500k = buffer_double_500k;
-                num = (long)(datasize_double / buffer_double_500k);
-                num += (datasize_double % buffer_double_500k) == 0 ? 0 : 1;
 
                 maxdata = buffer_double_500k;
             }
+
+            // Each whole pass over the buffer takes buf_num blocks; what remains after the whole
+            // passes takes blocks of at most maxdata.
+            long num = (long)(datasize_double / buffer_double) * buf_num;
+            num += (long)(((datasize_double % buffer_double) + maxdata - 1) / maxdata);
 
             CreateFileName();
 
@@ -112,6 +112,10 @@ namespace Demo
                 {
 
                     #region データ取得
+                    // The block that closes a pass takes the room the full blocks left, or what
+                    // remains if that is less.
+                    if (((i+1) % buf_num) == 0)
+                        datasize_double_500k = Math.Min(buffer_double - ((ulong)(count) * maxdata), rest_datasize);
                     // A reply is a binary block header of "#", one digit and the decimal byte
                     // count, followed by the payload. For 500000 samples the payload is 4000000
                     // bytes and the header is 9 bytes.
@@ -135,7 +139,6 @@ namespace Demo
                     // wraps back to offset 0 through the modulo on the destination offset.
                     if (((i+1) % buf_num) == 0)
                     {
-                        datasize_double_500k = (buffer_double - ((ulong)(count) * maxdata));
                         Array.Copy(data, calcHeadderSize((long)datasize_double_500k), buffer, (long)(((start_index * 8) % (buffer_double * 8))), calcDataSize((long)datasize_double_500k));
                         count = 0;
                     }
