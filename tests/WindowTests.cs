@@ -65,7 +65,7 @@ namespace Rendalor.Tests
         }
 
         [Fact]
-        public void AbortStopsAVisaTransferAfterTheCurrentBlockAndAModeThatDiffersFromTheResourceIsOnlyWarned()
+        public void AbortStopsAVisaTransferAfterTheCurrentBlockOnlyAndAModeThatDiffersFromTheResourceIsOnlyWarned()
         {
             string dir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
             using (StreamingDemo form = new StreamingDemo())
@@ -83,7 +83,8 @@ namespace Rendalor.Tests
                 Find<TextBox>(form, "textBoxFileName").Text = "iq.dgz";
                 Label progress = Find<Label>(form, "labelProgress");
                 Button abort = Find<Button>(form, "buttonAbort");
-                progress.TextChanged += (s, e) => { if (progress.Text == "25 %") abort.PerformClick(); };
+                EventHandler abortAt25 = (s, e) => { if (progress.Text == "25 %") abort.PerformClick(); };
+                progress.TextChanged += abortAt25;
                 Find<Button>(form, "buttonStart").PerformClick();
 
                 ListViewItem last = LastMessage(form);
@@ -93,6 +94,12 @@ namespace Rendalor.Tests
                 Assert.Equal("100 %", progress.Text);
                 Assert.Equal(2 * 1048576, new FileInfo(Path.Combine(dir, "iq.dgz")).Length);
                 Assert.EndsWith(" MB/s", Find<Label>(form, "labelSpeed").Text);
+
+                // An Abort while nothing runs leaves the next run whole.
+                progress.TextChanged -= abortAt25;
+                abort.PerformClick();
+                Find<Button>(form, "buttonStart").PerformClick();
+                Assert.Equal(6 * 1048576, new FileInfo(Path.Combine(dir, "iq.dgz")).Length);
             }
         }
     }

@@ -54,6 +54,7 @@ namespace Demo
             }
             string mbs = " MB/s";
             string ms = " ms";
+            this.abort = false;
 
             //指定容量から配列サイズを計算
             compute_size();

@@ -89,6 +89,7 @@ namespace Demo
         {
             string speed_unit = " MB/s";
             string elapsedtime_unit = " ms";
+            abort = false;
 
             compute_size();
 
