@@ -207,24 +207,28 @@ namespace Rendalor.Tests
             Assert.Equal(buffer, File.ReadAllBytes(Path.Combine(dir, "cap.dgz")));
         }
 
-        [Fact]
-        public void UsbTransferReadsTheWholeDataSizeInBufferSizedChunksRoundedUpTo64Bytes()
+        [Theory]
+        // 300 kB: 27 whole chunks and one of 94208 bytes.
+        [InlineData(false, 300)]
+        // 100.1 kB is 102502 bytes, read as 102528.
+        [InlineData(true, 100.1)]
+        public void TransferReadsTheWholeDataSizeInBufferSizedChunksRoundedUpTo64Bytes(bool usb, double buffersize)
         {
             string dir = TempDir();
-            // 100.1 kB is 102502 bytes, read as 102528.
             Param setting = new Param
             {
-                datasize = 8, datasize_unit = DataUnit.MB, buffersize = 100.1, buffersize_unit = DataUnit.kB,
+                datasize = 8, datasize_unit = DataUnit.MB, buffersize = buffersize, buffersize_unit = DataUnit.kB,
                 savedata = true, path = dir, filename = "loop"
             };
-            USB3_0 usb = new USB3_0(null, setting);
-            IqData iqd = BehindTheCheck((IqData)Field(usb, "iqd"), true);
-            Capture(iqd, true);
+            DemoBase transfer = usb ? (DemoBase)new USB3_0(null, setting) : new PCIe(null, setting);
+            IqData iqd = BehindTheCheck((IqData)Field(transfer, "iqd"), usb);
+            Capture(iqd, usb);
             int progress = 0;
-            usb.TransferedData += (s, e) => progress = e.progressValue;
+            transfer.TransferedData += (s, e) => progress = e.progressValue;
 
             string speed = null, time = null;
-            Assert.True(usb.ReadIQdata(setting, ref speed, ref time), StreamingDemo.ErrorMsg);
+            bool read = usb ? ((USB3_0)transfer).ReadIQdata(setting, ref speed, ref time) : ((PCIe)transfer).ReadIQdata(setting, ref speed, ref time);
+            Assert.True(read, StreamingDemo.ErrorMsg);
             Assert.Equal(100, progress);
             Assert.EndsWith(" MB/s", speed);
             byte[] data = File.ReadAllBytes(Path.Combine(dir, "loop.dgz"));
