@@ -59,11 +59,12 @@ namespace Rendalor.Tests
         }
 
         /// <summary>
-        /// A capture whose DMA reads start at mailbox[2]*32 + mailbox[3]*8 + mailbox[7]*8 = 368.
+        /// A capture whose DMA reads start at mailbox[2]*32 + mailbox[3]*8 + mailbox[7]*8, that is
+        /// start*32 + 48: 368 for the default start.
         /// </summary>
-        private static void Capture(IqData iqd, bool usb)
+        private static void Capture(IqData iqd, bool usb, long start = 10)
         {
-            long[] mailbox = { 0, 0, 10, 4, 0, 1000, 0, 2 };
+            long[] mailbox = { 0, 0, start, 4, 0, 1000, 0, 2 };
             if (usb)
                 Raise(((NsauwbFunc)Field(iqd, "nsauwb")).event_callback, CaptureEnd, mailbox);
             else
@@ -150,12 +151,15 @@ namespace Rendalor.Tests
             }
         }
 
-        [Fact]
-        public void PcieReadAppendsTheWordsAtTheCapturePositionFromTheNext64ByteBoundary()
+        [Theory]
+        [InlineData(10, 368)]
+        // A position that wrapped below zero, -192 + 48 for both reads, is read at 2^32 - 144.
+        [InlineData(-6, 4294967152)]
+        public void PcieReadAppendsTheWordsAtTheCapturePositionFromTheNext64ByteBoundary(long start, long position)
         {
             string dir = TempDir();
             IqData iqd = BehindTheCheck(new IqData(), false);
-            Capture(iqd, false);
+            Capture(iqd, false, start);
             IntPtr memory = Marshal.AllocHGlobal(128 + 64);
             try
             {
@@ -172,7 +176,7 @@ namespace Rendalor.Tests
             }
             byte[] data = File.ReadAllBytes(Path.Combine(dir, "cap.dgz"));
             Assert.Equal(256, data.Length);
-            AssertWords(data, 368 / 4);
+            AssertWords(data, position / 4);
         }
 
         [Fact]
@@ -193,17 +197,20 @@ namespace Rendalor.Tests
             }
         }
 
-        [Fact]
-        public void UsbReadFillsTheByteArrayFromItsStartAndAppendsItToTheFile()
+        [Theory]
+        [InlineData(10, 368)]
+        // -128 + 48 and the read offset of 64 still fall below zero: read at 2^32 - 16.
+        [InlineData(-4, 4294967216)]
+        public void UsbReadFillsTheByteArrayFromItsStartAndAppendsItToTheFile(long start, long position)
         {
             string dir = TempDir();
             IqData iqd = BehindTheCheck(new IqData(), true);
-            Capture(iqd, true);
+            Capture(iqd, true, start);
             byte[] buffer = new byte[128];
             int offset = -1;
             Assert.True(iqd.Read(ref buffer, ref offset, 128, 64, true, dir, "cap"), iqd.FailMsg);
             Assert.Equal(0, offset);
-            AssertWords(buffer, (368 + 64) / 4);
+            AssertWords(buffer, (position + 64) / 4);
             Assert.Equal(buffer, File.ReadAllBytes(Path.Combine(dir, "cap.dgz")));
         }
 

@@ -37,7 +37,7 @@ namespace Rendalor.IO
             // 368.
             long roffset = (mailbox[2] * 32) + (mailbox[3] * 8) + (long)read_offset + mailbox[7] * 8;
             if (roffset < 0) { // for overruned of int32.
-                roffset += 4294967295;
+                roffset += 4294967296;
             }
 
             if (NsawbFunc.WB_ReadDMAHardScatterGather(hWB, (ulong)roffset, newPBuf, datasize, 1) == false) {
@@ -61,7 +61,7 @@ namespace Rendalor.IO
         {
             long roffset = (mailbox[2] * 32) + (mailbox[3] * 8) + (long)read_offset + mailbox[7] * 8;
             if (roffset < 0) { // for overruned of int32.
-                roffset += 4294967295;
+                roffset += 4294967296;
             }
 
             if (NsauwbFunc.UWB_ReadDMA(hWB, (ulong)roffset, pbuffer, datasize, 1) == false) {
