@@ -226,8 +226,9 @@ namespace Rendalor.IO
             catch (Exception error)
             {
                 this.FailMsg = error.Message;
-                // On failure, FailMsg carries the exception text. Memory already allocated is not
+                // On failure, FailMsg carries the exception text, and memory already allocated is
                 // freed here.
+                Marshal.FreeCoTaskMem(alloca_memory);
                 return IntPtr.Zero;
             }
             this.FailMsg = String.Empty;
@@ -361,7 +362,10 @@ namespace Rendalor.IO
                     //Call Back Function
                     if (!NsawbFunc.WB_SetCallBack(hWB, callbackfunc, System.Runtime.InteropServices.GCHandle.ToIntPtr(gchandlethis)))
                     {
-                        FailMsg = drivererrorcode[NsawbFunc.WB_GetLastError()];
+                        // The device is closed again, so that the next Open starts over.
+                        uint errcode = NsawbFunc.WB_GetLastError();
+                        Close();
+                        FailMsg = drivererrorcode[errcode];
                         return false;
                     }
                 }
@@ -430,7 +434,9 @@ namespace Rendalor.IO
                     //Call Back Function
                     if (!NsauwbFunc.UWB_SetCallBack(hUWB, callbackfunc_usb, System.Runtime.InteropServices.GCHandle.ToIntPtr(gchandlethis)))
                     {
-                        FailMsg = drivererrorcode[NsauwbFunc.UWB_GetLastError()];
+                        uint errcode = NsauwbFunc.UWB_GetLastError();
+                        Close();
+                        FailMsg = drivererrorcode[errcode];
                         return false;
                     }
                 }
