@@ -36,6 +36,38 @@ namespace Rendalor.Tests
             }
         }
 
+        /// <summary>
+        /// The link to the instrument, lost when the error queue is to be read.
+        /// </summary>
+        private class LostAtErrorQuery : IRemoteComm
+        {
+            private readonly RemoteComm sa = new RemoteComm();
+            public int TimeOut { get { return sa.TimeOut; } set { sa.TimeOut = value; } }
+            public bool Initialize(string resource) { return sa.Initialize(resource); }
+            public void Send(string cmd) { sa.Send(cmd); }
+            public byte[] SessionReadByteArray(int datasize) { return sa.SessionReadByteArray(datasize); }
+            public void Dispose() { sa.Dispose(); }
+
+            public string Query(string cmd, string precmd)
+            {
+                if (cmd == "syst:err?")
+                    sa.Dispose();
+                return sa.Query(cmd, precmd);
+            }
+        }
+
+        [Fact]
+        public void InstrumentSettingFailsWhenTheErrorQueueCannotBeRead()
+        {
+            Param setting = Setting(TestInstrument.Start());
+            using (LostAtErrorQuery sa = new LostAtErrorQuery())
+            {
+                Assert.True(sa.Initialize(setting.resource));
+                Assert.False(new RemoteSequence(sa, setting).Start());
+                Assert.StartsWith("[Remote Command]: '*cls;syst:err?'", StreamingDemo.ErrorMsg);
+            }
+        }
+
         [Theory]
         // A pass over the buffer closes with a block shorter than a full one, and a second pass follows.
         [InlineData(8, 4)]

@@ -140,6 +140,9 @@ namespace Demo
         {
             //check command
             string strbufreceive = sa.Query("syst:err?", precmd);
+            // A failed query has set the error message already.
+            if (strbufreceive == "error")
+                return false;
             // The error code is the field before the first comma, and 0 means no error; a
             // non-numeric reply makes Convert throw.
             if (Convert.ToInt32(strbufreceive.Split(',')[0]) != 0)
