@@ -55,12 +55,15 @@ namespace Rendalor.IO.Demo
     {
       // Setting is only stored while at least one handler is subscribed; with none, the call
       // leaves Setting unchanged.
-      if (_UpdateSettingEventHandler != null)
+      // The handlers are read once, so an unsubscribe on another thread cannot empty them
+      // between the check and the call.
+      UpdateSettingEventHandler handler = _UpdateSettingEventHandler;
+      if (handler != null)
       {
         Setting = setting;
         // Handlers run synchronously on the calling thread, so this call returns only after every
         // subscriber finishes.
-        _UpdateSettingEventHandler(new EventSettingShareObjeclpc(setting));
+        handler(new EventSettingShareObjeclpc(setting));
       }
     }
 
