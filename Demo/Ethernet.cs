@@ -244,18 +244,12 @@ namespace Demo
                     defaultfilename = filename;
 
                 string filepath = Path.Combine(defaultpath, defaultfilename);
-                FileStream w = new FileStream(filepath,
+                using (FileStream w = new FileStream(filepath,
                                               FileMode.Append,
-                                              FileAccess.Write);
-                try
+                                              FileAccess.Write))
                 {
                     w.Write(data, offset, len);
                     w.Close();
-                }
-                finally
-                {
-                    if (w != null)
-                        ((IDisposable)w).Dispose();
                 }
             }
         }
