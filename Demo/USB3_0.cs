@@ -35,7 +35,7 @@ namespace Demo
         /// <summary>
         /// Parameter for this measurement (data property)
         /// </summary>
-        public new Param SETTING
+        public Param SETTING
         {
             set { this.setting = value; }
         }
