@@ -35,8 +35,7 @@ namespace Demo
             long mb = 1024 * 1024;
             long kb = 1024;
 
-            DataUnit unit = setting.datasize_unit;
-            switch (unit)
+            switch (setting.datasize_unit)
             {
                 case DataUnit.kB:
                     datasize = (ulong)(setting.datasize * kb);
@@ -50,8 +49,7 @@ namespace Demo
                 default:
                     break;
             }
-            DataUnit buffer = setting.buffersize_unit;
-            switch (buffer)
+            switch (setting.buffersize_unit)
             {
                 case DataUnit.kB:
                     // The cast to uint keeps only the low 32 bits, so a buffer of 4 GB or more

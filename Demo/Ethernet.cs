@@ -64,7 +64,7 @@ namespace Demo
 
             ulong datasize_double = datasize / 8;
 
-            ulong datasize_double_500k = (datasize_double > 500000) ? (ulong)500000 : datasize_double;
+            ulong datasize_double_500k = (datasize_double > 500000) ? 500000 : datasize_double;
 
             ulong rest_datasize = datasize_double;
 
@@ -75,7 +75,7 @@ namespace Demo
             long buf_num = (long)(buffer_double / 500000);
             buf_num += (buffer_double % 500000) == 0 ? 0 : 1;
 
-            ulong buffer_double_500k = (buffer_double > 500000) ? (ulong)500000 : buffer_double;
+            ulong buffer_double_500k = (buffer_double > 500000) ? 500000 : buffer_double;
 
             ulong maxdata = 500000;
 
@@ -256,16 +256,12 @@ namespace Demo
 
         private long calcReadSize(long num)
         {
-            long dsize = calcHeadderSize(num) + calcDataSize(num);
-
-            return dsize;
+            return calcHeadderSize(num) + calcDataSize(num);
         }
 
         private long calcDataSize(long num)
         {
-            long size = num * 2 * (32 / 8);
-
-            return size;
+            return num * 2 * (32 / 8);
         }
 
         private long calcHeadderSize(long num)

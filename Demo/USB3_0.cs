@@ -156,7 +156,7 @@ namespace Demo
                     {
                         // Rounds up to a 64-byte multiple, e.g. 100 becomes 128; the 64 spare
                         // bytes in the allocation absorb this growth.
-                        bytesPerRead = (uint)(bytesPerRead + (64 - (bytesPerRead % 64)));
+                        bytesPerRead = bytesPerRead + (64 - (bytesPerRead % 64));
                     }
 
                     //start the sequence of 'Package Transfer' -----------

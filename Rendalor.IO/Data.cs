@@ -21,9 +21,9 @@ namespace Rendalor.IO
         /// </summary>
         public bool ReadDma(IntPtr hWB, IntPtr pbuffer, ref int offset, uint datasize, ulong read_offset, long[] mailbox, ref uint errorcode)
         {
-            long haiten = (long)pbuffer.ToInt64() % 64;
+            long haiten = pbuffer.ToInt64() % 64;
             // Example: an address ending at 0x28 gives haiten 40 and haizu 24.
-            long haizu = (haiten == 0) ? 0 : 64 - haiten; ;
+            long haizu = (haiten == 0) ? 0 : 64 - haiten;
             IntPtr newPBuf = new IntPtr(pbuffer.ToInt64() + haizu);
 
             WB_MULTICONTROL[] reg = new WB_MULTICONTROL[1];

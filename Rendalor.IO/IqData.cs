@@ -206,7 +206,7 @@ namespace Rendalor.IO
                 //PCIeアドレス0から転送させる
                 WB_MULTICONTROL[] msgout = new WB_MULTICONTROL[1]
                 {
-                    new WB_MULTICONTROL{dwAddress = (UInt32)144, qwValue = 1, dwReserve = 0}
+                    new WB_MULTICONTROL{dwAddress = 144, qwValue = 1, dwReserve = 0}
                 };
                 // Register 144 is set to 1 only around the transfer, so that the DMA starts from
                 // PCIe address 0, then reset to 0 afterwards.
@@ -530,8 +530,7 @@ namespace Rendalor.IO
             // read and used for the file write.
             fixed (Byte* buf = pbuffer)
             {
-                bool ret = Read((IntPtr)(void*)buf, ref offset, datasize, read_offset, output, path, filename);
-                return ret;
+                return Read((IntPtr)buf, ref offset, datasize, read_offset, output, path, filename);
             }
 
         }    //public bool Read(ref byte[] pbuffer, ref int offset, uint datasize, ulong read_offset, bool output = false, String path = "", String filename = "")
@@ -718,8 +717,8 @@ namespace Rendalor.IO
         {
             //現状のパラメータでCapture開始要求(ref.24)
             WB_MULTICONTROL[] msgout = new WB_MULTICONTROL[1];
-            msgout[0].dwAddress = (UInt32)1400; // 0x578
-            msgout[0].qwValue = (UInt64)1;
+            msgout[0].dwAddress = 1400; // 0x578
+            msgout[0].qwValue = 1;
             msgout[0].dwReserve = 0;
 
             if (hWB != IntPtr.Zero)
