@@ -22,27 +22,27 @@ namespace Rendalor.IO.Demo
       // concurrent subscriptions are never lost.
       add
       {
-        UpdateSettingEventHandler _property;
-        UpdateSettingEventHandler _binding;
+        UpdateSettingEventHandler current;
+        UpdateSettingEventHandler combined;
         do
         {
-          _property = _UpdateSettingEventHandler;
-          _binding = (UpdateSettingEventHandler)Delegate.Combine(_property, value);
+          current = _UpdateSettingEventHandler;
+          combined = (UpdateSettingEventHandler)Delegate.Combine(current, value);
         } while (System.Threading.Interlocked.CompareExchange
-            (ref _UpdateSettingEventHandler, _binding, _property) != _property);
+            (ref _UpdateSettingEventHandler, combined, current) != current);
       }
       // Same retry loop as add; removing a handler that is not subscribed leaves the list
       // unchanged.
       remove
       {
-        UpdateSettingEventHandler _property;
-        UpdateSettingEventHandler _delevent;
+        UpdateSettingEventHandler current;
+        UpdateSettingEventHandler remaining;
         do
         {
-          _property = _UpdateSettingEventHandler;
-          _delevent = (UpdateSettingEventHandler)Delegate.Remove(_property, value);
+          current = _UpdateSettingEventHandler;
+          remaining = (UpdateSettingEventHandler)Delegate.Remove(current, value);
         } while (System.Threading.Interlocked.CompareExchange
-            (ref _UpdateSettingEventHandler, _delevent, _property) != _property);
+            (ref _UpdateSettingEventHandler, remaining, current) != current);
       }
     }
 

@@ -21,10 +21,10 @@ namespace Rendalor.IO
         /// </summary>
         public bool ReadDma(IntPtr hWB, IntPtr pbuffer, ref int offset, uint datasize, ulong read_offset, long[] mailbox, ref uint errorcode)
         {
-            long haiten = pbuffer.ToInt64() % 64;
-            // Example: an address ending at 0x28 gives haiten 40 and haizu 24.
-            long haizu = (haiten == 0) ? 0 : 64 - haiten;
-            IntPtr newPBuf = new IntPtr(pbuffer.ToInt64() + haizu);
+            long misalignment = pbuffer.ToInt64() % 64;
+            // Example: an address ending at 0x28 gives misalignment 40 and shift 24.
+            long shift = (misalignment == 0) ? 0 : 64 - misalignment;
+            IntPtr newPBuf = new IntPtr(pbuffer.ToInt64() + shift);
 
             WB_MULTICONTROL[] reg = new WB_MULTICONTROL[1];
             // Register 0x90 is set to 1 around the transfer and reset to 0 on both success and
@@ -49,7 +49,7 @@ namespace Rendalor.IO
             reg[0].qwValue = 0;
             NsawbFunc.set_registers(hWB, reg, (uint)reg.Length);
 
-            offset = (int)haizu;
+            offset = (int)shift;
             return true;
         }
 

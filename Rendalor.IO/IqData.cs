@@ -214,8 +214,8 @@ namespace Rendalor.IO
 
 
                 // make next 64 bytes pointer
-                long remaind = 64 - (alloca_memory.ToInt64() % 64);
-                IntPtr pbuffer_64 = new IntPtr(alloca_memory.ToInt64() + remaind);
+                long shift = 64 - (alloca_memory.ToInt64() % 64);
+                IntPtr pbuffer_64 = new IntPtr(alloca_memory.ToInt64() + shift);
 
                 NsawbFunc.WB_ReadDMAHardScatterGather(hWB, 0, pbuffer_64, (uint)size, 1);
 
