@@ -7,10 +7,8 @@ namespace Rendalor.IO.Demo
   /// </summary>
   public class DataShareObjeclpc : MarshalByRefObject
   {
-    //================Step 1: Define a delegate method ====================
     public delegate void UpdateSettingEventHandler(EventSettingShareObjeclpc e);
 
-    //================Step 2: Define a method of triggering events ==================
     private UpdateSettingEventHandler _UpdateSettingEventHandler;
     /// <summary>
     /// Subscribers are combined into one delegate, so an exception in any handler stops the
@@ -46,7 +44,6 @@ namespace Rendalor.IO.Demo
       }
     }
 
-    //================Step 3: Define access function ==================
     /// <summary>
     /// Trigger events to notify the test application called 
     /// </summary>
