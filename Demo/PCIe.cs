@@ -65,7 +65,7 @@ namespace Demo
 			{
                 if (iqd.DataSize <= 0)
 				{
-					StreamingDemo.ErrorMsg = "[PCIe]: No data to read. ('Datasize' property <= 0)";
+					StreamingDemo.ErrorMsg = ErrorMsgHead + "No data to read. ('Datasize' property <= 0)";
 					StreamingDemo.ErrorMsg += Environment.NewLine + "It is necessary to set 'Instrument setting' again." ;
 					StreamingDemo.ErrorMsg += Environment.NewLine + "For details, refer to file://Streaming.Demo.Manual.";
 					return false;
@@ -153,7 +153,7 @@ namespace Demo
             {
                 speed = "∞" + MB;
                 time = elapsedmilisec + ms;
-                StreamingDemo.ErrorMsg = "[PCIe]: The data size is too small and speed evaluation cannot be done.";
+                StreamingDemo.ErrorMsg = ErrorMsgHead + "The data size is too small and speed evaluation cannot be done.";
                 return false;
             }
 
@@ -190,11 +190,11 @@ namespace Demo
 		        iqd.Close();
                 if (iqd.TransferMode.ToLower() == "usb3.0")
                 {
-                    StreamingDemo.ErrorMsg = "[PCIe]: [Open Error]: 'Transfer Mode' input is incorrect.\nOnly 'USB3.0' mode is available.";
+                    StreamingDemo.ErrorMsg = ErrorMsgHead + "[Open Error]: 'Transfer Mode' input is incorrect.\nOnly 'USB3.0' mode is available.";
 		        }
                 else
                 {
-                    StreamingDemo.ErrorMsg = "[PCIe]: Failed to open.\nCheck if PCIe or USB3.0 is connected.";
+                    StreamingDemo.ErrorMsg = ErrorMsgHead + "Failed to open.\nCheck if PCIe or USB3.0 is connected.";
 		        }
 		        return false;
 		    }
